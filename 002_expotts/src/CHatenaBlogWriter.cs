@@ -1,0 +1,147 @@
+using System;
+using System.Xml;
+using System.IO;
+using System.Collections;
+
+namespace expot_ts
+{
+	/// <summary>
+	/// CHatenaBlogWriter の概要の説明です。
+	/// </summary>
+	public class CHatenaBlogWriter : IEntryWriter
+	{
+		private TimeSpan m_sTimeLimite;
+		private TimeSpan m_sOneDay;
+		private XmlTextWriter m_pcWriter;
+
+		/// <summary>
+		/// Entries sharing the same computed day are merged into one day element; ec must be
+		/// non-empty and should be date-sorted, or one day can appear twice.
+		/// </summary>
+		public void Main( CEntryCollection ec )
+		{
+			XmlTextWriter w = m_pcWriter;
+			
+			w.WriteStartDocument();
+			
+			ArrayList pcDayEntrys = new ArrayList(16);
+			
+			// Seeds the current day from the first entry so its group is not written empty.
+			DateTime pool   = ComputeWriteDay( ((CEntry)ec[0]).Date );
+
+			w.WriteStartElement( "diary" );
+
+			
+			foreach( CEntry e in ec )
+			{
+				DateTime now = ComputeWriteDay( e.Date );
+				
+				if( pool == now )
+				{
+					pcDayEntrys.Add( new CHatenaEntryAdapter( e ) );
+				}
+				else
+				{
+					WriteEntry( w, pcDayEntrys );
+					pool = now;
+
+					pcDayEntrys = new ArrayList(16);
+					pcDayEntrys.Add( new CHatenaEntryAdapter( e ) );
+				}
+				
+			}
+			// Writes the last group, which the loop never closes.
+			WriteEntry( w, pcDayEntrys );
+			
+			w.WriteEndElement();
+
+			w.Flush();
+		}
+		
+		private void WriteEntry( XmlTextWriter w, ArrayList pcDayEntrys )
+		{
+			
+			w.WriteStartElement( "day" );
+			w.WriteAttributeString( "date", ((CHatenaEntryAdapter)pcDayEntrys[0]).Date.ToString("yyyy-MM-dd"));
+			w.WriteAttributeString( "title", "" );
+			
+			
+			WriteBody( w, pcDayEntrys );
+			
+			WriteComment( w, pcDayEntrys );
+			
+			
+			w.WriteEndElement();
+		}
+		
+		private void WriteBody( XmlTextWriter w, ArrayList pcDayEntrys )
+		{
+			StringWriter pcBuff = new StringWriter();
+			
+			w.WriteStartElement( "body" );
+			
+			foreach( CHatenaEntryAdapter ha in pcDayEntrys )
+			{
+				pcBuff.Write("*[theSpoke]");
+				// An empty title is written as "(notitle)".
+				pcBuff.Write( ha.Title == "" ? "(notitle)" : ha.Title );
+				pcBuff.WriteLine();
+				pcBuff.Write( ha.GetBody() );
+				pcBuff.WriteLine();
+				pcBuff.WriteLine();
+			}
+
+			w.WriteString( pcBuff.ToString() );
+
+			w.WriteEndElement();
+		}
+		
+		private void WriteComment( XmlTextWriter w, ArrayList pcDayEntrys )
+		{
+			// Comments of all entries for the day are merged into one list in entry order.
+			CCommentCollection all = new CCommentCollection();
+			
+			foreach( CHatenaEntryAdapter ha in pcDayEntrys )
+			{
+				all.AddRange( ha.Comments );
+			}
+			
+			if( all.Count > 0 )
+			{
+				w.WriteStartElement( "comments" );
+				
+				foreach( CComment c in all )
+				{
+					CHatenaCommentAdapter hc = new CHatenaCommentAdapter( c );
+					
+					w.WriteStartElement( "comment" );
+					
+					w.WriteElementString( "username", hc.UserName );
+					w.WriteElementString( "body", hc.Body );
+					w.WriteElementString( "timestamp", hc.TimeStamp );
+					
+					w.WriteEndElement();
+					
+				}
+			
+				w.WriteEndElement();
+			}
+			
+		}
+		
+		/// <summary>
+		/// Truncates to midnight and adds m_sTimeLimite; these spans are never set here, so
+		/// m_sOneDay is zero and the modulo would throw.
+		/// </summary>
+		private DateTime ComputeWriteDay( DateTime d )
+		{
+			long ticks = d.Ticks;
+			long fraction = ticks % m_sOneDay.Ticks;
+			ticks -= fraction;
+			ticks += m_sTimeLimite.Ticks;
+			
+			return new DateTime( ticks );
+		}
+		
+	}
+}
