@@ -9,9 +9,9 @@ namespace expot_ts
 	{
 		
 		/// <summary>
-		/// Base time for timestamps; never set here, so it stays DateTime.MinValue.
+		/// Base time for timestamps: the Unix epoch in the site's Japan wall-clock time (UTC+9).
 		/// </summary>
-		public static DateTime m_pcHatenaBaseTime;
+		public static DateTime m_pcHatenaBaseTime = new DateTime( 1970, 1, 1, 9, 0, 0 );
 		
 		private CComment m_pcComment;
 		
