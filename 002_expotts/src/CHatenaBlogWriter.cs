@@ -14,6 +14,13 @@ namespace expot_ts
 		private TimeSpan m_sOneDay;
 		private XmlTextWriter m_pcWriter;
 
+		public CHatenaBlogWriter( TextWriter pcWriter )
+		{
+			m_pcWriter = new XmlTextWriter( pcWriter );
+			m_pcWriter.Formatting = Formatting.Indented;
+			m_sOneDay = TimeSpan.FromDays( 1 );
+		}
+
 		/// <summary>
 		/// Entries sharing the same computed day are merged into one day element; ec must be
 		/// non-empty and should be date-sorted, or one day can appear twice.
@@ -130,8 +137,7 @@ namespace expot_ts
 		}
 		
 		/// <summary>
-		/// Truncates to midnight and adds m_sTimeLimite; these spans are never set here, so
-		/// m_sOneDay is zero and the modulo would throw.
+		/// Truncates to midnight (m_sOneDay is one day) and adds m_sTimeLimite, which stays zero.
 		/// </summary>
 		private DateTime ComputeWriteDay( DateTime d )
 		{
