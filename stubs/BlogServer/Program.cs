@@ -56,6 +56,11 @@ static class CBlogSite
 		return new DateTime( lTicks ).ToString( "dddd, MMMM dd, yyyy h:mm tt", s_pcEnUS );
 	}
 
+	private static DateTime EntryDate( XElement e )
+	{
+		return new DateTime( (long)e.Element( "body" ).Attribute( "ticks" ) );
+	}
+
 	public static Dictionary<string, string> MakePages( string strUser, XDocument pcBlog )
 	{
 		Dictionary<string, string> pcPages = new Dictionary<string, string>();
@@ -63,7 +68,7 @@ static class CBlogSite
 		List<XElement> pcEntries = pcBlog.Root.Elements( "entry" ).ToList();
 
 		// Months in the order that their first entry stands in the file.
-		var pcMonths = pcEntries.GroupBy( e => new DateTime( (long)e.Element( "body" ).Attribute( "ticks" ) ).ToString( "yyyy/MM" ) );
+		var pcMonths = pcEntries.GroupBy( e => EntryDate( e ).ToString( "yyyy/MM" ) );
 
 		string strArchive = "<!-- CommunityServer.Blogs.Controls.ArchiveList -->\n";
 		foreach( var pcMonth in pcMonths )
@@ -72,22 +77,21 @@ static class CBlogSite
 			string strMonth = "<!-- CommunityServer.Blogs.Controls.EntryList -- -->\n";
 
 			strArchive += "<a id=\"archive_" + pcMonth.Key + "\" href=\"" + strMonthPath + "\">"
-				+ DateTime.ParseExact( pcMonth.Key, "yyyy/MM", s_pcEnUS ).ToString( "MMMM yyyy", s_pcEnUS )
+				+ EntryDate( pcMonth.First() ).ToString( "MMMM yyyy", s_pcEnUS )
 				+ " (" + pcMonth.Count() + ")</a>\n";
 
 			foreach( XElement e in pcMonth )
 			{
 				int nIndex = pcEntries.IndexOf( e );
 				XElement pcBody = e.Element( "body" );
-				long lTicks = (long)pcBody.Attribute( "ticks" );
-				string strEntryPath = strTop + "/archive/" + new DateTime( lTicks ).ToString( "yyyy/MM/dd" ) + "/" + nIndex + ".aspx";
+				string strEntryPath = strTop + "/archive/" + EntryDate( e ).ToString( "yyyy/MM/dd" ) + "/" + nIndex + ".aspx";
 
 				strMonth += "<a id=\"entry_" + nIndex + "\" href=\"" + strEntryPath + "\">他を読む</a>\n";
 
 				string strEntry = "<!-- CommunityServer.Blogs.Controls.EntryView -- -->\n"
 					+ "<p class=\"blogTitle\">" + (string)e.Attribute( "title" ) + "</p>\n"
 					+ "<div class=\"blogBody\">" + pcBody.Value + "</div>\n"
-					+ "<p class=\"postfoot\" style=\"font-size: 12px; color: #666666;\">posted on " + Date( lTicks )
+					+ "<p class=\"postfoot\" style=\"font-size: 12px; color: #666666;\">posted on " + Date( EntryDate( e ).Ticks )
 					+ " by <a href=\"" + strTop + "\">" + (string)pcBody.Attribute( "auther" ) + "</a></p>\n"
 					+ "<!-- CommunityServer.Blogs.Controls.EntryView -- -->\n"
 					+ "<!-- CommunityServer.Blogs.Controls.EntryComments -- -->\n"
