@@ -25,13 +25,14 @@ namespace expot_ts
 		/// </summary>
 		public int Perse( string url )
 		{
-			CMyHtmlReader r = CMyHtmlReader.CreateStream( url );
-
-			r.SkipNext( s_strListBegin );
-			string strListActionRegion = ReadMonthList( r );
-			
-			PerseList( strListActionRegion );
-			DisplayMonth();
+			using( CMyHtmlReader r = CMyHtmlReader.CreateStream( url ) )
+			{
+				r.SkipNext( s_strListBegin );
+				string strListActionRegion = ReadMonthList( r );
+				
+				PerseList( strListActionRegion );
+				DisplayMonth();
+			}
 
 			return Count;
 		}

@@ -22,8 +22,8 @@ namespace expot_ts
 		}
 
 		/// <summary>
-		/// Entries sharing the same computed day are merged into one day element; ec must be
-		/// non-empty and should be date-sorted, or one day can appear twice.
+		/// Entries sharing the same computed day are merged into one day element; ec should be
+		/// date-sorted, or one day can appear twice. An empty ec gives an empty diary.
 		/// </summary>
 		public void Main( CEntryCollection ec )
 		{
@@ -34,7 +34,7 @@ namespace expot_ts
 			ArrayList pcDayEntrys = new ArrayList(16);
 			
 			// Seeds the current day from the first entry so its group is not written empty.
-			DateTime pool   = ComputeWriteDay( ((CEntry)ec[0]).Date );
+			DateTime pool   = ec.Count > 0 ? ComputeWriteDay( ((CEntry)ec[0]).Date ) : DateTime.MinValue;
 
 			w.WriteStartElement( "diary" );
 
@@ -58,7 +58,10 @@ namespace expot_ts
 				
 			}
 			// Writes the last group, which the loop never closes.
-			WriteEntry( w, pcDayEntrys );
+			if( pcDayEntrys.Count > 0 )
+			{
+				WriteEntry( w, pcDayEntrys );
+			}
 			
 			w.WriteEndElement();
 
