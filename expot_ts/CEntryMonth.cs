@@ -33,9 +33,8 @@ namespace expot_ts
 
 			using( CMyHtmlReader reader = CMyHtmlReader.CreateStream( m_strUrl ) )
 			{
-				TextWriter pcOut = System.Console.Error;
 				reader.SkipNext( s_strEntryBegin );
-                pcOut.WriteLine( "\n"+Name+" : "+m_strUrl+" を解析します。");
+				System.Console.Error.WriteLine( "\n"+Name+" : "+m_strUrl+" を解析します。");
 	
 				string strLine = reader.ReadLine();
 				// A missing end marker just stops at end of stream instead of throwing.

@@ -63,10 +63,10 @@ namespace expot_ts
 				switch (str[1])
 				{
 					case 'S':
-						m_eSortType = CExportTheSpoke.ESortType.ST_Greater;
+						m_eSortType = ESortType.ST_Greater;
 						break;
 					case 's':
-						m_eSortType = CExportTheSpoke.ESortType.ST_Less;
+						m_eSortType = ESortType.ST_Less;
 						break;
 					case 'o':
 						// Only the length-2 check guards this; a bare "-o" or "-o?" reads past the
@@ -77,13 +77,13 @@ namespace expot_ts
 								switch (str[3])
 								{
 									case 'd':
-										m_eOutType = CExportTheSpoke.EOutputType.OT_Hatena_Diary;
+										m_eOutType = EOutputType.OT_Hatena_Diary;
 										break;
 									case 'm':
-										m_eOutType = CExportTheSpoke.EOutputType.OT_Hatena_Midasi;
+										m_eOutType = EOutputType.OT_Hatena_Midasi;
 										break;
 									case 'b':
-										m_eOutType = CExportTheSpoke.EOutputType.OT_Hatena_Blog;
+										m_eOutType = EOutputType.OT_Hatena_Blog;
 										break;
 									default:
 										// Error
@@ -91,7 +91,7 @@ namespace expot_ts
 								}
 								break;
 							case 'x':
-								m_eOutType = CExportTheSpoke.EOutputType.OT_XML;
+								m_eOutType = EOutputType.OT_XML;
 								break;
 						}
 

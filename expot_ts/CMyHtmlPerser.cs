@@ -32,7 +32,6 @@ namespace expot_ts
 
 			m_strElementName = GetElement( begin_tag );
 
-			int nStrLen = m_string.Length;
 			// Search starts past the opening tag so it is not counted again.
 			int nNowPos = m_string.IndexOf( "<", nBeginPos+1 );
 			int nNest = 1;

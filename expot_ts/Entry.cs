@@ -97,7 +97,7 @@ namespace expot_ts
 				w.Write( "/" );
 				w.Write( c.Date.ToString() );
 				w.Write( "]" );
-				w.Write( c.Body.ToString() );
+				w.Write( c.Body );
 				w.Write( "\n" );
 			}
 
@@ -252,7 +252,7 @@ namespace expot_ts
 	{
 		public int Compare(object x, object y)
 		{
-			return ((CEntry)x).CompareTo((CEntry)y);
+			return ((CEntry)x).CompareTo(y);
 		}
 	}
 
@@ -268,7 +268,7 @@ namespace expot_ts
 		/// </summary>
 		public int Compare(object x, object y)
 		{
-			return -((CEntry)x).CompareTo((CEntry)y);
+			return -((CEntry)x).CompareTo(y);
 		}
 	}
 
