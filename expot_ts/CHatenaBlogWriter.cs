@@ -34,23 +34,23 @@ namespace expot_ts
 			ArrayList pcDayEntrys = new ArrayList(16);
 			
 			// Seeds the current day from the first entry so its group is not written empty.
-			DateTime pool   = ec.Count > 0 ? ComputeWriteDay( ((CEntry)ec[0]).Date ) : DateTime.MinValue;
+			DateTime sCurrentDay = ec.Count > 0 ? ComputeWriteDay( ((CEntry)ec[0]).Date ) : DateTime.MinValue;
 
 			w.WriteStartElement( "diary" );
 
 			
 			foreach( CEntry e in ec )
 			{
-				DateTime now = ComputeWriteDay( e.Date );
+				DateTime sEntryDay = ComputeWriteDay( e.Date );
 				
-				if( pool == now )
+				if( sCurrentDay == sEntryDay )
 				{
 					pcDayEntrys.Add( new CHatenaEntryAdapter( e ) );
 				}
 				else
 				{
 					WriteEntry( w, pcDayEntrys );
-					pool = now;
+					sCurrentDay = sEntryDay;
 
 					pcDayEntrys = new ArrayList(16);
 					pcDayEntrys.Add( new CHatenaEntryAdapter( e ) );

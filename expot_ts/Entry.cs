@@ -190,10 +190,10 @@ namespace expot_ts
 			m_strTitle = pcPerser.Sub( "<p class=\"blogTitle\">" ).Trim();
 			m_strBody  = pcPerser.Sub( "<div class=\"blogBody\">" ).Trim();
 
-			string strPostFowt = pcPerser.Sub( "<p class=\"postfoot\" style=\"font-size: 12px; color: #666666;\">" ).Trim(); 
+			string strPostFoot = pcPerser.Sub( "<p class=\"postfoot\" style=\"font-size: 12px; color: #666666;\">" ).Trim(); 
 				
-			m_strAuther   = PerseAuther( strPostFowt );
-			m_pcDateTime  = PerseDateTime( strPostFowt );
+			m_strAuther   = PerseAuther( strPostFoot );
+			m_pcDateTime  = PerseDateTime( strPostFoot );
 		}
 
 		private string PerseAuther( string strPostFoot )
